@@ -106,7 +106,7 @@ public class PlayerProfile {
          {
              // Level = floor(log2(exp + 2)). Example: exp 0 gives 1, exp 6 gives 3, exp 30 gives
              // 5, so each level needs roughly double the experience.
-             return Mathf.FloorToInt(Mathf.Log10(exp+2) / Mathf.Log10(2));
+             return (int)System.Math.Log2(exp + 2);
          }
      }
 

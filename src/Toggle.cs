@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class Toggle : MonoBehaviour
 {
 	public Image checkMark;
-	public Button button;
+	public UnityEngine.UI.Button button;
 	public bool IsOn
 	{
 		get
@@ -15,7 +15,7 @@ public class Toggle : MonoBehaviour
 			return isOn;
 		}
 	}
-	public Button.ButtonClickedEvent OnClick;
+	public UnityEngine.UI.Button.ButtonClickedEvent OnClick;
 	bool isOn;
 	
 	// Use this for initialization
@@ -29,7 +29,7 @@ public class Toggle : MonoBehaviour
 		}
 		if (button == null)
 		{
-			button = gameObject.GetComponent<Button>();
+			button = gameObject.GetComponent<UnityEngine.UI.Button>();
 		}
 		button.onClick.AddListener(() => ToggleButtonOverride());
 	}

@@ -8,7 +8,7 @@ public class TournamentUI : MonoBehaviour
 	public GameObject manager;
 	public PopUp popUp;
     public PopUp tournamentInfoPopUp;
-	public Button joinButton;
+	public UnityEngine.UI.Button joinButton;
     public GameObject uiOverlay;
     public FadeEffect fadeEffect;
     public Text buyIn;

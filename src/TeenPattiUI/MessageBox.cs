@@ -7,9 +7,9 @@ namespace TeenPattiUI
 	public class MessageBox : MonoBehaviour
 	{
 		public Text msgText;
-		public Button btnLeft;
-		public Button btnRight;
-		public Button btnClose;
+		public UnityEngine.UI.Button btnLeft;
+		public UnityEngine.UI.Button btnRight;
+		public UnityEngine.UI.Button btnClose;
 		public GameObject buttonPanel;
 		public GameObject loadingCircle;
 		public PopUp popUp;

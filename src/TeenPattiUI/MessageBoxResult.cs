@@ -1,0 +1,8 @@
+namespace TeenPattiUI
+{
+	public enum MessageBoxResult
+	{
+		YES,
+		NO
+	}
+}
