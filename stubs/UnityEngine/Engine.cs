@@ -46,6 +46,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>
+		/// The live objects without a parent, in the order they were made.
+		/// </summary>
+		public static GameObject[] Roots()
+		{
+			return LiveObjects().Where(o => o.transform.parent == null).ToArray();
+		}
+
+		/// <summary>
 		/// Marks a hierarchy as a prefab: it stays outside every scene and runs nothing.
 		/// </summary>
 		public static GameObject MakePrefab(GameObject go)
