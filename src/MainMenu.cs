@@ -106,7 +106,7 @@ public class MainMenu : MonoBehaviour {
             if(LevelManager.PreviousLevelName == "Game" || LevelManager.PreviousLevelName == "PrivateRoom" || LevelManager.PreviousLevelName == "Tournament") {
                 // A positive coinsChange is worded as a loss here, so the sign convention of
                 // coinsChange must match this wording.
-                string result = PlayerProfile.coinsChange > 0 ? "lost " : "earn ";
+                string result = PlayerProfile.coinsChange > 0 ? "lost" : "earn";
                 string msg = string.Format("You {0} {1} in your last match.", result, Constants.CurrencyString(Mathf.Abs(PlayerProfile.coinsChange)));
                 
                 msgBox.Show(msg, null, TeenPattiUI.MessageBoxType.NONE, true);

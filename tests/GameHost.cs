@@ -60,7 +60,21 @@ sealed class GameHost
 
 	public dynamic Call(string type, string method, params object[] args)
 	{
-		return Type(type).GetMethod(method).Invoke(null, args);
+		return Type(type).GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, args);
+	}
+
+	public dynamic Static(string type, string property)
+	{
+		return Type(type).GetProperty(property).GetValue(null);
+	}
+
+	/// <summary>
+	/// The local player's row in the stand-in server's PlayerObjects.
+	/// </summary>
+	public dynamic Profile()
+	{
+		string id = Static("PlayerProfile", "UniqueId");
+		return Call("PlayerIOClient.Server", "Row", "PlayerObjects", id.StartsWith("guest") ? "simple" + id : id);
 	}
 
 	/// <summary>
