@@ -1161,7 +1161,7 @@ public class Game : MonoBehaviour
         
         seats[player.seat].SendMessage("LeftSeat");
         player.seat = newPlayerSeat;
-        seats[player.seat].SendMessage("TookSeat");
+        seats[player.seat].SendMessage("TookSeat", player);
     }
 
     private void OnRoomListed(RoomInfo[] rooms)

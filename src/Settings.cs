@@ -91,6 +91,7 @@ public class Settings : MonoBehaviour {
                 // overwritten.
                 if(!FB.IsLoggedIn) {
                     PlayerProfile.profileTexture2D = AvatarManager.GetAvatatrTexture(msg.GetInt(1));
+                    PlayerProfile.AvatarIndex = msg.GetInt(1);
                 }
                 
                 msgBox.Show("Changes saved.", null, TeenPattiUI.MessageBoxType.NONE, false);

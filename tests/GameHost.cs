@@ -78,6 +78,15 @@ sealed class GameHost
 	}
 
 	/// <summary>
+	/// A new guest ("guest3") at a new table of the given kind, with the server's boot round ready.
+	/// </summary>
+	public void AtTable(string findButton = "Canvas/Menu/FindGame")
+	{
+		NewGuest();
+		Do("tap Canvas/DailyRewardPanel/Close", "tap " + findButton, "wait 2");
+	}
+
+	/// <summary>
 	/// Signs a new guest up from the start and waits for the main menu.
 	/// </summary>
 	public string NewGuest(string nickname = "Priya", int avatar = 3)

@@ -228,7 +228,10 @@ public class MenuTests
 		Assert.Equal("Priyanka", game.Profile().GetString("nickname"));
 		Assert.Equal(4, game.Profile().GetInt("avatar"));
 
-		game.Do("tap Canvas/Close", "wait 2", "tap Canvas/Menu/Settings", "wait 2");
+		game.Do("tap Canvas/Close", "wait 2", "tap Canvas/Menu/FindGame", "wait 2", "tap Table/Seats/Seat1/SitButton", "wait 1");
+		Assert.Contains("Seat3/ProfileImgFrame/ProfileImg <avatar4>", game.Screen());
+
+		game.Do("tap Canvas/Menu/Back", "tap Canvas/ExitPanel/Lobby", "tap Canvas/MessageBox/Buttons/Yes", "wait 3", "tap Canvas/Menu/Settings", "wait 2");
 		string screen = game.Screen();
 		Assert.DoesNotContain("Music/CheckMark", screen);
 		Assert.Contains("Vibration/CheckMark <check>", screen);

@@ -56,7 +56,8 @@ namespace UnityEngine
 
 		public static float LerpAngle(float a, float b, float t)
 		{
-			float delta = ((b - a) % 360f + 540f) % 360f - 180f;
+			float delta = ((b - a) % 360f + 360f) % 360f;
+			if (delta > 180f) delta -= 360f;
 			return a + delta * Clamp01(t);
 		}
 	}
