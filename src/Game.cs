@@ -55,7 +55,7 @@ public class Game : MonoBehaviour
 		}
 	}
 
-	private Dictionary<string , Player> players = new Dictionary<string , Player> ();
+	protected Dictionary<string , Player> players = new Dictionary<string , Player> ();
 	private List<string> activePlayers = new List<string> ();
 	private TableState curState;
 
