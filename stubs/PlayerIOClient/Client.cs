@@ -206,13 +206,9 @@ namespace PlayerIOClient
 			return m;
 		}
 
-		public void Add(params object[] parameters) { values.AddRange(parameters); }
-
 		public string GetString(int index) { return Get<string>(index, "string"); }
 		public int GetInt(int index) { return Get<int>(index, "int"); }
-		public long GetLong(int index) { object v = values[index]; return v is int ? (int)v : Get<long>(index, "long"); }
 		public bool GetBoolean(int index) { return Get<bool>(index, "bool"); }
-		public object this[int index] { get { return values[index]; } }
 
 		T Get<T>(int index, string typeName)
 		{

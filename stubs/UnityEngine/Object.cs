@@ -194,8 +194,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform Find(string path) { return FindChild(path); }
-
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 
@@ -239,7 +237,5 @@ namespace UnityEngine
 			foreach (Coroutine c in Engine.coroutines)
 				if (ReferenceEquals(c.owner, this)) c.done = true;
 		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }
