@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Xunit;
 
 /// <summary>
@@ -12,8 +13,8 @@ public class MenuTests
 		GameHost game = new GameHost();
 		game.Do("wait 3", "tap Canvas/Buttons/GuestButton", "type Canvas/LoginPanel/Nickname ab", "tap Canvas/LoginPanel/Register");
 		Assert.Contains("Canvas/LoginPanel/Error \"Nickname is invalid\"", game.Screen());
-		game.Do("type Canvas/LoginPanel/Nickname 7abcde", "tap Canvas/LoginPanel/Register");
-		Assert.Contains("Scene: Authentication", game.Screen());
+		Assert.DoesNotContain("guest ID room", game.Do("type Canvas/LoginPanel/Nickname 7abcde", "tap Canvas/LoginPanel/Register", "wait 1"));
+		Assert.Contains("Canvas/LoginPanel/Error \"Nickname is invalid\"", game.Screen());
 
 		string log = game.Do("type Canvas/LoginPanel/Nickname Priya", "tap Canvas/LoginPanel/Avatars/Avatar3", "tap Canvas/LoginPanel/Register", "wait 4");
 
@@ -128,6 +129,11 @@ public class MenuTests
 		Assert.Contains("\"Can't connect to server.\"", game.Screen());
 
 		game.Call("PlayerIOClient.Server", "CreateRoom", "FRIENDS1", "Private Room", false, null);
+		game.Call("PlayerIOClient.Server", "CreateRoom", "CROWDED1", "Private Room", false, null);
+		for (int i = 0; i < 5; i++)
+			game.Call("PlayerIOClient.Server", "Join", Activator.CreateInstance(game.Type("PlayerIOClient.Client"), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { "other" + i }, null), "CROWDED1", null);
+		game.Do("tap Canvas/MessageBox/Close", "type Canvas/PrivateTablePanel/Code CROWDED1", "tap Canvas/PrivateTablePanel/Join", "wait 1");
+		Assert.Contains("\"Room is full.\"", game.Screen());
 		string log = game.Do("tap Canvas/MessageBox/Close", "type Canvas/PrivateTablePanel/Code FRIENDS1", "tap Canvas/PrivateTablePanel/Join", "wait 2");
 		Assert.Contains("Scene: PrivateRoom", game.Screen());
 		Assert.Contains("in FRIENDS1: msg.Type = Ready", log);

@@ -14,4 +14,14 @@ public class StartTests
 		Assert.Contains("Canvas/Buttons/GuestButton [button]", screen);
 		Assert.Contains("Canvas/Buttons/FacebookButton [button]", screen);
 	}
+
+	[Fact]
+	public void BackOnTheSignInScreenAsksThenQuits()
+	{
+		GameHost game = new GameHost();
+		game.Do("wait 3", "key Escape");
+		Assert.Contains("Canvas/MessageBox/Text \"Are you sure?\"", game.Screen());
+
+		Assert.Contains("Application.Quit", game.Do("tap Canvas/MessageBox/Buttons/Yes"));
+	}
 }
