@@ -156,9 +156,14 @@ namespace UnityEngine
 			foreach (GameObject o in Hierarchy(go))
 				foreach (Component c in o.components.ToArray())
 				{
-					if (!(c is MonoBehaviour) || !o.activeInHierarchy && nowActive) continue;
-					if (nowActive && !((MonoBehaviour)c).awoken) Wake(c);
-					else if (((MonoBehaviour)c).enabled) Call((MonoBehaviour)c, nowActive ? "OnEnable" : "OnDisable");
+					MonoBehaviour b = c as MonoBehaviour;
+					if (b is null || b.destroyed) continue;
+					if (nowActive && o.activeInHierarchy)
+					{
+						if (!b.awoken) Wake(b);
+						else if (b.enabled) Call(b, "OnEnable");
+					}
+					else if (!nowActive && o.activeSelf && b.awoken && b.enabled) Call(b, "OnDisable");
 				}
 		}
 
