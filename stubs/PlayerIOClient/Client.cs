@@ -12,7 +12,7 @@ namespace PlayerIOClient
 	public delegate void MessageReceivedEventHandler(object sender, Message e);
 	public delegate void DisconnectEventHandler(object sender, string message);
 
-	public enum ErrorCode { GeneralError, UnknownRoom, RoomIsFull, UnknownServerType, RoomAlreadyExists, InvalidPassword, UnknownUser, InvalidAuth, NotConnected }
+	public enum ErrorCode { GeneralError, UnknownRoom, RoomIsFull, UnknownServerType, RoomAlreadyExists, InvalidPassword, InvalidAuth }
 
 	public class PlayerIOError : Exception
 	{
@@ -72,7 +72,6 @@ namespace PlayerIOClient
 		public string ConnectUserId { get; private set; }
 		public Multiplayer Multiplayer { get; private set; }
 		public BigDB BigDB { get; private set; }
-		internal bool loggedOut;
 
 		internal Client(string connectUserId)
 		{
@@ -81,7 +80,10 @@ namespace PlayerIOClient
 			BigDB = new BigDB(this);
 		}
 
-		public void Logout() { loggedOut = true; }
+		/// <summary>
+		/// Nothing to end: the stand-in keeps no session.
+		/// </summary>
+		public void Logout() { }
 	}
 
 	public class Multiplayer

@@ -14,7 +14,6 @@ namespace PlayerIOClient
 
 		public DatabaseObject(string table, string key) { Table = table; Key = key; }
 
-		public bool Contains(string property) { return properties.ContainsKey(property); }
 		public string GetString(string property) { object v; return properties.TryGetValue(property, out v) ? Convert.ToString(v) : null; }
 		public int GetInt(string property) { object v; return properties.TryGetValue(property, out v) ? Convert.ToInt32(v) : 0; }
 		public long GetLong(string property) { object v; return properties.TryGetValue(property, out v) ? Convert.ToInt64(v) : 0; }
