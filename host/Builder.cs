@@ -131,7 +131,8 @@ namespace Host
 		{
 			FadeEffect fade = Add<FadeEffect>("Canvas/Fade");
 			fade.image = Add<Image>("Canvas/Fade");
-			fade.image.color = new Color(0, 0, 0, 1);
+			fade.image.color = new Color(0, 0, 0, 0);
+			fade.image.enabled = false;
 			return fade;
 		}
 

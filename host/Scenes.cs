@@ -249,7 +249,7 @@ namespace Host
 			Send("Canvas/Menu/Sit", cam, "BtnSit");
 			game.exitPanelAnimController = Anim("Canvas/ExitPanel", "ExitPanelClose");
 			Send("Canvas/ExitPanel/Lobby", cam, "BtnLobby");
-			Send("Canvas/ExitPanel/SwitchTable", cam, "BtnSwitch");
+			if (scene == "Game") Send("Canvas/ExitPanel/SwitchTable", cam, "BtnSwitch");
 			Send("Canvas/ExitPanel/Close", cam, "BtnBack");
 			game.btnInvite = Send("Canvas/InviteButton", cam, "BtnInvite", null, false);
 			Picture("Canvas/InviteButton/Icon", "invite");

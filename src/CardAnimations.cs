@@ -85,13 +85,14 @@ public class CardAnimations : MonoBehaviour
 
 	public void TweenCardTurn(Transform hand, System.Action callback = null)
 	{
-		tweenCounter = 0;
-		maxTweens = 3;
-		this.complete = callback;
+		int turnCounter = 0;
 		
 		for(int i=0; i<3; i++)
 		{
-			StartCoroutine(TweenAngle(hand.GetChild(i), Time.time, CARD_TURN_DURATION, tweenComplete));
+			StartCoroutine(TweenAngle(hand.GetChild(i), Time.time, CARD_TURN_DURATION, () => {
+				if(++turnCounter == 3 && callback != null)
+					callback();
+			}));
 		}
 	}
 	
@@ -170,8 +171,8 @@ public class CardAnimations : MonoBehaviour
 				targetedTransform.localEulerAngles = new Vector3(0, newAngleY, newAngleZ);
 				break;
 			}
-			// The callback fires on every frame once Y reaches 80°, not just once. TweenComplete
-			// counts each call, so complete may run before the flip ends.
+			// The callback fires on every frame once Y reaches 80°, not just once. Its caller
+			// counts each call, so it may complete before the flip ends.
 			if(angleY >= 80 && callback != null)
 				callback();
 

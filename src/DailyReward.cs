@@ -107,11 +107,13 @@ public class DailyReward : MonoBehaviour
 		PlayerProfile.RewardRecieved = true;
 		PlayerProfile.reward = string.Empty;
 		ShowSelectedReward(index);
+		DisableTheRewardButton();
 	}
 
 	void ShowSelectedReward(int rewardIndex)
 	{
 		connection.Disconnect();
+		connection = null;
 		ToggelRewardWindow();
 		msgBox.Show(string.Format("Congratulation\n You Earn {0}", Constants.CurrencyString(rewards[rewardIndex])), null, TeenPattiUI.MessageBoxType.NONE, true);
 		// Coins are added on the client as well as reported to the server.
@@ -142,7 +144,7 @@ public class DailyReward : MonoBehaviour
 
 	void DisableTheRewardButton ()
 	{
-		if (!PlayerProfile.RewardRecieved)
+		if (PlayerProfile.RewardRecieved)
 		{
 			var container = GameObject.Find("Canvas/BottomPanel/Button Panel");
 			container.transform.GetChild(0).gameObject.SetActive(false);

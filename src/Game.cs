@@ -154,9 +154,9 @@ public class Game : MonoBehaviour
 		}
 
 		// Maps the clicked seat into a server seat index using the current view rotation. Example:
-		// avgSeatRotation 2, clicked seat 4 gives (2-4)%5 = -2, wrapped to 3. C# % keeps the sign
+		// avgSeatRotation 4, clicked seat 2 gives (2-4)%5 = -2, wrapped to 3. C# % keeps the sign
 		// of the left operand, so negatives must be wrapped by hand.
-		int myIndex = (avgSeatRotation - seatIndex) % MAX_SEAT;
+		int myIndex = (seatIndex - avgSeatRotation) % MAX_SEAT;
 		// The old rotation is kept because other players' displayed seats were computed with it
 		// and must be shifted by the difference.
 		int oldAvgSeatRotation = avgSeatRotation;
@@ -175,7 +175,7 @@ public class Game : MonoBehaviour
 		}
 		//update all players seat
 		foreach(KeyValuePair<string , Player> p in players) {
-			if( p.Value.UniqueId != selfId){
+			if( p.Value.UniqueId != selfId && p.Value.seat != -1){
 				UpdatePlayerSit(oldAvgSeatRotation , avgSeatRotation , p.Value);
 			}
 		}
@@ -185,7 +185,7 @@ public class Game : MonoBehaviour
 	{
 		// Inverse of the display rotation: turns the middle on-screen seat back into a server seat
 		// index, wrapping negatives.
-		int seat = (avgSeatRotation - MIDDLE_SEAT_NUMBER) % MAX_SEAT;
+		int seat = (MIDDLE_SEAT_NUMBER - avgSeatRotation) % MAX_SEAT;
 		seat = seat < 0 ? MAX_SEAT + seat : seat;
 		TookSeat (selfId , seat);
 	}
@@ -474,7 +474,7 @@ public class Game : MonoBehaviour
 
 	private void UserJoined(string pId , string nick , int money , int seat)
 	{
-		Player p = new Player (-1, nick, seat);
+		Player p = new Player (-1, nick);
 		players.Add (pId, p);
 		SetMoney (p, money);
 		TookSeat (pId, seat);
@@ -1010,6 +1010,7 @@ public class Game : MonoBehaviour
 				seats[players[playerId].seat].SendMessage("SetCards");
 			}
 		}
+		TokenManager._instance.ClearTokenList ();
 	}
 
 	private void ChatReceived(string playerId , string message)

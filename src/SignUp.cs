@@ -52,6 +52,7 @@ public class SignUp : MonoBehaviour
 	void ClosePanel ()
 	{
 		GetComponent<Animator>().Play("CloseLoginPanel");
+		BackButtonManager._instance.RemoveDialogBox(gameObject);
 	}
 
 	bool IsFirstWordNumber(string text)

@@ -31,7 +31,7 @@ public class TournamentUI : MonoBehaviour
 
     void Awake()
     {
-        SetTournamentDetails(0);
+        OnTournamentTypeChange(0);
         selectedRoomFee = tournamentEntryFee[0];
     }
 

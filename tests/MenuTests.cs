@@ -103,6 +103,21 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ClaimingFromTheRewardButtonHidesItAndTheNextAccountGetsItsReward()
+	{
+		GameHost game = new GameHost();
+		game.NewGuest();
+		game.Do("tap Canvas/DailyRewardPanel/Close", "wait 1", "tap Canvas/BottomPanel/Button Panel/DailyRewardButton", "tap Canvas/DailyRewardPanel/Chest0", "wait 2");
+		Assert.DoesNotContain("DailyRewardButton", game.Screen());
+
+		game.Do("tap Canvas/MessageBox/Close", "tap Canvas/Menu/Settings", "wait 2", "tap Canvas/Logout", "wait 2", "tap Canvas/Buttons/FacebookButton", "wait 4");
+
+		string screen = game.Screen();
+		Assert.Contains("BasicDetails/Name \"Ravi\"", screen);
+		Assert.Contains("Canvas/DailyRewardPanel (Open)", screen);
+	}
+
+	[Fact]
 	public void FindGameCreatesATableAndNoLimitNeedsEnoughCoins()
 	{
 		GameHost game = new GameHost();
@@ -168,6 +183,16 @@ public class MenuTests
 		game.Do("tap Canvas/TournamentPanel/Tier1", "tap Canvas/TournamentPanel/Join", "wait 2");
 
 		Assert.Contains("Scene: Tournament", game.Screen());
+	}
+
+	[Fact]
+	public void TheFirstTournamentTierNeedsTheCoinsToo()
+	{
+		GameHost game = new GameHost();
+		game.SetStatic("PlayerIOClient.Server", "startingCoins", 2000);
+		game.NewGuest();
+		game.Do("tap Canvas/DailyRewardPanel/Close", "tap Canvas/Menu/Tournament");
+		Assert.Contains("Canvas/TournamentPanel/Join [button, disabled]", game.Screen());
 	}
 
 	[Fact]

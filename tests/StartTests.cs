@@ -16,10 +16,12 @@ public class StartTests
 	}
 
 	[Fact]
-	public void BackOnTheSignInScreenAsksThenQuits()
+	public void BackClosesTheSignUpPanelThenAsksThenQuits()
 	{
 		GameHost game = new GameHost();
-		game.Do("wait 3", "key Escape");
+		game.Do("wait 3", "tap Canvas/Buttons/GuestButton", "wait 1", "key Escape", "wait 1");
+		Assert.DoesNotContain("Canvas/LoginPanel", game.Screen());
+		game.Do("key Escape");
 		Assert.Contains("Canvas/MessageBox/Text \"Are you sure?\"", game.Screen());
 
 		Assert.Contains("Application.Quit", game.Do("tap Canvas/MessageBox/Buttons/Yes"));

@@ -18,17 +18,23 @@ public class TableTests
 	{
 		GameHost game = new GameHost();
 		game.AtTable();
-		game.Do("server UserJoined guest1 guest1 5000 0", "wait 1");
+		game.Do("server GameStatus \"fb1000002:fb1000002:-1:9000,\" 0", "server UserJoined guest1 guest1 5000 0", "wait 1");
 		Assert.Contains("Seat4/TextFrame/Name \"Meera\"", game.Screen());
 
 		string log = game.Do("tap Table/Seats/Seat1/SitButton", "wait 1");
 
-		Assert.Contains("msg.Type = TakeSeat, 1 entries\n  msg[0] = 3 (Int32)", log);
+		Assert.Contains("msg.Type = TakeSeat, 1 entries\n  msg[0] = 2 (Int32)", log);
 		Assert.DoesNotContain("Error", log);
+		Assert.DoesNotContain("Exception", log);
 		string screen = game.Screen();
 		Assert.Contains("Seat3/TextFrame/Name \"Priya\"", screen);
-		Assert.Contains("Seat0/TextFrame/Name \"Meera\"", screen);
+		Assert.Contains("Seat1/TextFrame/Name \"Meera\"", screen);
 		Assert.DoesNotContain("Seat4/TextFrame", screen);
+
+		game.Do("server UserJoined guest2 guest2 7000 3", "wait 1");
+		screen = game.Screen();
+		Assert.Contains("Seat4/TextFrame/Name \"Kabir\"", screen);
+		Assert.Contains("Seat3/TextFrame/Money \"₹50,000\"", screen);
 	}
 
 	[Fact]
@@ -38,7 +44,7 @@ public class TableTests
 		game.Do("server Chat guest1 \"hello table\"", "wait 1", "server LeftSeat guest1", "wait 1");
 		Assert.Contains("Canvas/Notice/Text \"Meera left the seat.\"", game.Screen());
 
-		game.Do("server TookSeat guest1 2", "wait 1");
+		game.Do("server TookSeat guest1 1", "wait 1");
 		Assert.Contains("Seat2/TextFrame/Name \"Meera\"", game.Screen());
 		game.Do("server LeftSeat guest1", "server UserLeft guest1", "tap Canvas/Chat/History", "wait 1");
 
@@ -58,7 +64,7 @@ public class TableTests
 		game.Do("server StartingRound", "server RoundStarted \"guest3,guest1,\" 0 4 8", "wait 2");
 		string screen = game.Screen();
 		Assert.Contains("Seat3/TextFrame/Money \"₹49,996\"", screen);
-		Assert.Contains("Seat0/TextFrame/Money \"₹4,996\"", screen);
+		Assert.Contains("Seat1/TextFrame/Money \"₹4,996\"", screen);
 		Assert.Contains("Table/Pot/Amount \"₹8\"", screen);
 		Assert.Contains("Seat3/Timer <timer>", screen);
 		Assert.Contains("Canvas/TurnPanel/Chaal/Text \"BLIND\"", screen);
@@ -77,7 +83,7 @@ public class TableTests
 		screen = game.Screen();
 		Assert.Contains("Seat3/TextFrame/Money \"₹49,980\"", screen);
 		Assert.Contains("Table/Pot/Amount \"₹24\"", screen);
-		Assert.Contains("Seat0/Timer <timer>", screen);
+		Assert.Contains("Seat1/Timer <timer>", screen);
 		Assert.DoesNotContain("Canvas/TurnPanel/Chaal", screen);
 	}
 
@@ -127,7 +133,8 @@ public class TableTests
 		string screen = game.Screen();
 		Assert.Contains("Canvas/WinnerPanel/Amount \"₹8\"", screen);
 		Assert.Contains("Seat3/TextFrame/Money \"₹50,004\"", screen);
-		Assert.Contains("Seat0/Hand/Card2 <card3>", screen);
+		Assert.Contains("Seat1/Hand/Card2 <card3>", screen);
+		Assert.Contains("Seat3/Hand/Card1 <card13>", screen);
 
 		game.Do("server StartingRound", "server RoundStarted \"guest3,guest1,\" 0 4 8", "wait 2", "server Won guest1 false 8", "wait 1");
 		Assert.Contains("\"Meera won the pot. ₹8\"", game.Screen());
@@ -136,6 +143,7 @@ public class TableTests
 		screen = game.Screen();
 		Assert.Contains("\"Game was drawn!\"", screen);
 		Assert.Contains("Seat3/TextFrame/Money \"₹50,001\"", screen);
+		Assert.DoesNotContain("Table/Pot/Token", screen);
 
 		game.Do("server StartingRound", "server RoundStarted \"guest1,guest3,\" 0 4 8", "wait 2", "server Timeout guest1 guest3", "wait 1");
 		Assert.Contains("\"Meera timed out.\"", game.Screen());
@@ -150,6 +158,7 @@ public class TableTests
 	{
 		GameHost game = SeatedWithMeera();
 		Assert.Contains("msg.Type = LeaveSeat", game.Do("tap Canvas/Menu/StandUp"));
+		Assert.Contains("msg.Type = TakeSeat, 1 entries\n  msg[0] = 2 (Int32)", game.Do("wait 1", "tap Canvas/Menu/Sit"));
 		game.Do("tap Canvas/Menu/Help");
 		Assert.Contains("Canvas/HelpPanel (OpenHelpPanel)", game.Screen());
 		game.Do("key Escape");

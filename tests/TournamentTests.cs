@@ -11,7 +11,7 @@ public class TournamentTests
 			"server UserJoined guest1 guest1 2500 0", "wait 1", "tap Table/Seats/Seat1/SitButton", "wait 1");
 		Assert.Contains("Scene: Tournament", game.Screen());
 
-		game.Do("server TournamentWon guest1 0 0 \"3:guest3:1000;0:guest1:9000;\"", "wait 1");
+		game.Do("server TournamentWon guest1 0 0 \"2:guest3:1000;0:guest1:9000;\"", "wait 1");
 		Assert.Contains("Canvas/Notice/Text \"Meera won the tournament.\"", game.Screen());
 		game.Do("wait 1.5");
 
