@@ -47,7 +47,7 @@ public class DailyReward : MonoBehaviour
 
 	public void JoinRewardRoom ()
 	{
-		if (connection == null)
+		if (connection == null || !connection.Connected)
 		{
 			RoomManager.CreateJoinRoom(Constants.client, "$service-room$", "DailyRewardRoom", false, null, null, (Connection con) =>
 				{
@@ -56,6 +56,7 @@ public class DailyReward : MonoBehaviour
 					if (this != null)
 					{
 						connection = con;
+						connection.OnMessage += OnMessageHandler;
 						popUp.OpenPanel();
 						isOpen = true;
 					}

@@ -72,9 +72,8 @@ public class GuestRegistration
 		}
 		else
 		{
-			// Retrying through RegisterNewGuest would reset guestRetryCount to zero, so this
-			// counter never passes one.
-			RegisterNewGuest(postRegisterCB);
+			// Retries the authentication alone; RegisterNewGuest would reset guestRetryCount.
+			PlayerIO.Authenticate(Constants.gameId, "guestregister", new Dictionary<string, string> { {"userId", "guest"} }, null, OnAuthSuccess, OnAuthFail);
 		}
 	}
 

@@ -20,6 +20,7 @@ public class Leaderboard : MonoBehaviour
 	public FadeEffect fadeEffect;
 
 	private long localPlayerWinAmount = -1;
+	private string localPlayerRank = MAX_NUMBER_OF_RECORD + string.Empty;
 
 	private void Awake()
 	{
@@ -35,13 +36,13 @@ public class Leaderboard : MonoBehaviour
 			if (this == null) return;
 			localPlayerWinAmount = winAmount;
 			SetLocalPlayerData(
-				MAX_NUMBER_OF_RECORD + string.Empty,
+				localPlayerRank,
 				WebImageManager.GetImageSprite(PlayerProfile.profileTexture2D, 100f),
 				PlayerProfile.Nickname,
 				winAmount);
 		});
 		// Both requests run in parallel. If the list returns first, localPlayerWinAmount is still
-		// -1 when the rank row is drawn.
+		// -1 when the rank row is drawn, and the win amount redraws it with that rank.
 		DatabaseManager.RetrieveLeaderboard(Constants.client, MAX_NUMBER_OF_RECORD, OnLeaderboardRetrive);
 	}
 
@@ -163,6 +164,7 @@ public class Leaderboard : MonoBehaviour
 
 	private void SetLocalPlayerData(string rank, Sprite playerSprite, string name, long amount)
 	{
+		localPlayerRank = rank;
 		localPlayerObj.transform.GetChild(0).GetChild(0).GetComponent<Text>().text = rank;
 		localPlayerObj.transform.GetChild(1).GetComponent<Image>().sprite = playerSprite;
 		localPlayerObj.transform.GetChild(2).GetComponent<Text>().text = name;

@@ -139,6 +139,7 @@ public class LinkAccount : MonoBehaviour
 
 	private void OnMergeFailed(PlayerIOError error)
 	{
+		msgBox.Show("Can't connect to server.");
 	}
 
 	private void OnAuthSuccess(Client client)

@@ -270,6 +270,7 @@ public class MainMenu : MonoBehaviour {
     void OnRoomCreationFailed(PlayerIOClient.PlayerIOError playerIoError)
     {
         uiOverlay.SetActive(false);
+        joining = false;
     }
 
     void OnRoomJoinSuccess(PlayerIOClient.Connection connection)
@@ -289,6 +290,7 @@ public class MainMenu : MonoBehaviour {
         Debug.Log("current room was: " + selectedRoomType);
         Debug.Log(error.Message);
         uiOverlay.SetActive(false);
+        joining = false;
     }
 
     void OnRoomsListed(PlayerIOClient.RoomInfo[] roomInfos)
@@ -309,6 +311,7 @@ public class MainMenu : MonoBehaviour {
     {
         uiOverlay.SetActive(false);
         Debug.Log(error.Message);
+        searching = false;
 
         // After three failures the player is asked to check the connection and no further retry
         // happens.

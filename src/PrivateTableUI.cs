@@ -88,16 +88,16 @@ public class PrivateTableUI : MonoBehaviour
 	void OnRoomJoinFailed(PlayerIOError playerIOError)
 	{
 		uiOverlay.SetActive(false);
-		// Error codes not listed here clear the overlay but show no message.
 		switch (playerIOError.ErrorCode)
 		{
 			case ErrorCode.RoomIsFull:
 				msgBox.Show("Room is full.");
 				break;
 			case ErrorCode.UnknownRoom:
-				msgBox.Show("Can't connect to server.");
+				msgBox.Show("Please enter a valid code.");
 				break;
 			case ErrorCode.UnknownServerType:
+			default:
 				msgBox.Show("Can't connect to server.");
 				break;
 			

@@ -42,7 +42,7 @@ public class Settings : MonoBehaviour {
         // Opens a service room just for saving profile changes. SaveChanges does nothing until
         // this connection exists.
         RoomManager.CreateJoinRoom(Constants.client, "$service-room$", "UpdateRecoredRoom", false, null, null,
-        (conn) => { connection = conn; connection.OnMessage += OnMessageHandler; },
+        (conn) => { if (this == null) { conn.Disconnect(); return; } connection = conn; connection.OnMessage += OnMessageHandler; },
         (PlayerIOError playerIOError) => { msgBox.Show("Can't connect to server.", null, TeenPattiUI.MessageBoxType.NONE, false);});
 
         // -1 means no avatar chosen, so nothing is highlighted.

@@ -40,7 +40,8 @@ public class TournamentUI : MonoBehaviour
         // Ignores taps while a search or join is in progress, so only one request runs at a time.
         if (!searching && !joining)
         {
-    		// After the first listing the cached rooms are reused and the list isn't polled again.
+    		// After the first listing the cached rooms are reused and the list isn't polled again
+    		// until the tier changes.
     		if (receivedListing)
     		{
     			JoinCreateGame();
@@ -79,6 +80,7 @@ public class TournamentUI : MonoBehaviour
     public void OnTournamentTypeChange(int index)
     {
         SetTournamentDetails(index);
+        receivedListing = false;
 
         // A player needs buy-in plus fee, for example 2500 + 500 = 3000 coins on tier 0.
         int buyInAmount = tournamentEntryFee[index] * 5;
@@ -134,6 +136,7 @@ public class TournamentUI : MonoBehaviour
         if (Application.loadedLevelName == "MainMenu")
         {
     		receivedListing = true;
+            availableRooms.Clear();
 
             foreach (var r in roomInfos)
             {
@@ -143,8 +146,6 @@ public class TournamentUI : MonoBehaviour
                 int.TryParse(r.RoomData["Tournament_Entry_Fee"], out temp);
                 if (temp == selectedRoomFee)
                 {
-                    // Rooms pile up across callbacks and are never cleared, so the list can keep
-                    // rooms already seen.
                     availableRooms.Add(r);
                 }
             }
@@ -159,6 +160,7 @@ public class TournamentUI : MonoBehaviour
     void OnRoomListFailed(PlayerIOError playerIOError)
     {
         uiOverlay.SetActive(false);
+        searching = false;
     }
 
 	void OnRoomCreated(string roomId)
@@ -171,6 +173,7 @@ public class TournamentUI : MonoBehaviour
 	void OnRoomCreationFailed(PlayerIOError playerIOError)
 	{
         uiOverlay.SetActive(false);
+        joining = false;
 	}
 
     void OnRoomJoinSuccess(Connection connection)
@@ -191,6 +194,7 @@ public class TournamentUI : MonoBehaviour
     void OnRoomJoinFailed (PlayerIOError playerIOError)
     {
         uiOverlay.SetActive(false);
+        joining = false;
     }
 
     void SetTournamentDetails(int index)

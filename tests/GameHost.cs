@@ -69,6 +69,15 @@ sealed class GameHost
 	}
 
 	/// <summary>
+	/// Another user joins the room straight through the stand-in server; returns the connection.
+	/// </summary>
+	public dynamic JoinAs(string user, string roomId)
+	{
+		object client = Activator.CreateInstance(Type("PlayerIOClient.Client"), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { user }, null);
+		return Call("PlayerIOClient.Server", "Join", client, roomId, null);
+	}
+
+	/// <summary>
 	/// The local player's row in the stand-in server's PlayerObjects.
 	/// </summary>
 	public dynamic Profile()

@@ -1,5 +1,5 @@
 using System;
-using System.Reflection;
+using System.Collections.Generic;
 using Xunit;
 
 /// <summary>
@@ -107,7 +107,9 @@ public class MenuTests
 	{
 		GameHost game = new GameHost();
 		game.NewGuest();
-		game.Do("tap Canvas/DailyRewardPanel/Close", "wait 1", "tap Canvas/BottomPanel/Button Panel/DailyRewardButton", "tap Canvas/DailyRewardPanel/Chest0", "wait 2");
+		game.Do("tap Canvas/DailyRewardPanel/Close", "wait 1");
+		((dynamic)game.Type("DailyReward").GetField("connection").GetValue(null)).Disconnect();
+		game.Do("tap Canvas/BottomPanel/Button Panel/DailyRewardButton", "wait 1", "tap Canvas/DailyRewardPanel/Chest0", "wait 2");
 		Assert.DoesNotContain("DailyRewardButton", game.Screen());
 
 		game.Do("tap Canvas/MessageBox/Close", "tap Canvas/Menu/Settings", "wait 2", "tap Canvas/Logout", "wait 2", "tap Canvas/Buttons/FacebookButton", "wait 4");
@@ -126,8 +128,18 @@ public class MenuTests
 		game.Do("tap Canvas/DailyRewardPanel/Close", "tap Canvas/Menu/NoLimitGame");
 		Assert.Contains("\"You don't have enough money to play.\"", game.Screen());
 
-		game.Do("tap Canvas/MessageBox/Close", "tap Canvas/Menu/FindGame", "wait 2");
+		game.Call("PlayerIOClient.Server", "CreateRoom", "BUSY", "GameRoom", true, null);
+		for (int i = 0; i < 4; i++)
+			game.JoinAs("other" + i, "BUSY");
+		game.Do("tap Canvas/MessageBox/Close", "tap Canvas/Menu/FindGame");
+		dynamic late = game.JoinAs("late", "BUSY");
+		game.Do("wait 2");
+		Assert.Contains("Scene: MainMenu", game.Screen());
 
+		late.Disconnect();
+		string log = game.Do("tap Canvas/Menu/FindGame", "wait 2");
+
+		Assert.Contains("in BUSY: msg.Type = Ready", log);
 		string screen = game.Screen();
 		Assert.Contains("Scene: Game", screen);
 		Assert.Contains("Canvas/FixedText \"Maximum Pot\\n ₹32,768\\nMaximum Stake\\n₹1,024\"", screen);
@@ -141,12 +153,12 @@ public class MenuTests
 		game.Do("tap Canvas/DailyRewardPanel/Close", "tap Canvas/Menu/PrivateTable", "tap Canvas/PrivateTablePanel/Join", "wait 1");
 		Assert.Contains("\"Please enter a valid code.\"", game.Screen());
 		game.Do("tap Canvas/MessageBox/Close", "type Canvas/PrivateTablePanel/Code NOPE1234", "tap Canvas/PrivateTablePanel/Join", "wait 1");
-		Assert.Contains("\"Can't connect to server.\"", game.Screen());
+		Assert.Contains("\"Please enter a valid code.\"", game.Screen());
 
 		game.Call("PlayerIOClient.Server", "CreateRoom", "FRIENDS1", "Private Room", false, null);
 		game.Call("PlayerIOClient.Server", "CreateRoom", "CROWDED1", "Private Room", false, null);
 		for (int i = 0; i < 5; i++)
-			game.Call("PlayerIOClient.Server", "Join", Activator.CreateInstance(game.Type("PlayerIOClient.Client"), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { "other" + i }, null), "CROWDED1", null);
+			game.JoinAs("other" + i, "CROWDED1");
 		game.Do("tap Canvas/MessageBox/Close", "type Canvas/PrivateTablePanel/Code CROWDED1", "tap Canvas/PrivateTablePanel/Join", "wait 1");
 		Assert.Contains("\"Room is full.\"", game.Screen());
 		string log = game.Do("tap Canvas/MessageBox/Close", "type Canvas/PrivateTablePanel/Code FRIENDS1", "tap Canvas/PrivateTablePanel/Join", "wait 2");
@@ -173,7 +185,12 @@ public class MenuTests
 	{
 		GameHost game = new GameHost();
 		game.NewGuest();
-		game.Do("tap Canvas/DailyRewardPanel/Close", "tap Canvas/Menu/Tournament", "tap Canvas/TournamentPanel/Tier2");
+		game.Call("PlayerIOClient.Server", "CreateRoom", "TIER0", "Tournament", true, new Dictionary<string, string> { { "Tournament_Entry_Fee", "500" } });
+		for (int i = 0; i < 4; i++)
+			game.JoinAs("other" + i, "TIER0");
+		game.Do("tap Canvas/DailyRewardPanel/Close", "tap Canvas/Menu/Tournament", "tap Canvas/TournamentPanel/Join");
+		game.JoinAs("late", "TIER0");
+		game.Do("wait 2", "tap Canvas/TournamentPanel/Tier2");
 		string screen = game.Screen();
 		Assert.Contains("BuyIn \"Buy In\\n₹50,000\"", screen);
 		Assert.Contains("EntryFee \"Entry Fee\\n₹10,000\"", screen);
