@@ -39,6 +39,7 @@ public class AnimationController : MonoBehaviour {
 		{
 			animator.enabled = true;
 			animator.Play(stateName, -1, 0f);
+			isStoped = false;
 		}
 		
 	}

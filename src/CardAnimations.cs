@@ -171,10 +171,13 @@ public class CardAnimations : MonoBehaviour
 				targetedTransform.localEulerAngles = new Vector3(0, newAngleY, newAngleZ);
 				break;
 			}
-			// The callback fires on every frame once Y reaches 80°, not just once. Its caller
-			// counts each call, so it may complete before the flip ends.
+			// The callback fires once, on the first frame Y reaches 80°, so its caller counts each
+			// card once.
 			if(angleY >= 80 && callback != null)
+			{
 				callback();
+				callback = null;
+			}
 
 			yield return null;
 		}

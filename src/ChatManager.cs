@@ -15,11 +15,12 @@ public class ChatManager : MonoBehaviour
 
     /// <summary>
     /// Expects "a:b:c" text. When the first two fields match, prefab 0 is used, otherwise prefab 1.
-    /// Fields 1 and 2 fill the bubble, and a message with fewer than three fields throws.
+    /// Fields 1 and 2 fill the bubble, and a message with fewer than three fields throws. The third
+    /// field keeps any colons of its own.
     /// </summary>
     public void FeedTextToChatHistory(string chatText)
     {
-        string[] chatData = chatText.Split(':');
+        string[] chatData = chatText.Split(new char[] { ':' }, 3);
         GameObject chatObj = chatData[0] == chatData[1] ? chatBubblePrefabs[0] : chatBubblePrefabs[1];
         GameObject go = GameObject.Instantiate(chatObj) as GameObject;
         go.GetComponent<ChatBubble>().SetChatBubble(chatData[1], chatData[2]);

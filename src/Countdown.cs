@@ -81,6 +81,7 @@ public class Countdown : MonoBehaviour {
 		timer = 0;
 		text.text = lastTick.ToString();
 		HideAnyActiveTimer();
+		activeSeatIndex = -1;
 	}
 
 	public void HideAnyActiveTimer() {

@@ -477,7 +477,8 @@ public class Game : MonoBehaviour
 		Player p = new Player (-1, nick);
 		players.Add (pId, p);
 		SetMoney (p, money);
-		TookSeat (pId, seat);
+		if (seat != -1)
+			TookSeat (pId, seat);
 	}
 	
 	private void Welcome(string pId , string nick , int money , int stakeMax , int potMax , int seat)
@@ -863,8 +864,12 @@ public class Game : MonoBehaviour
 	{
 		GameMessageManager._instance.DisplayMessage (String.Format("{0} won the sideshow.", (winnerId == selfId)?"You":players[winnerId].Nickname), true,1.5f);
 		
-		// The loser is removed the same way as in Pack, without advancing currentTurn.
+		// The loser is removed as in Pack. When the loser came after the requester (the requester
+		// at index 0 and the loser last), currentTurn still points at the requester and moves on.
+		int loserIndex = activePlayers.IndexOf (loserId);
 		activePlayers.Remove (loserId);
+		if (loserIndex > currentTurn)
+			currentTurn ++;
 		if ((currentTurn >= activePlayers.Count)) {
 			currentTurn = 0;
 		}
@@ -1169,17 +1174,19 @@ public class Game : MonoBehaviour
 	{
         if (Application.loadedLevelName == "Game")
         {
-            // A single listed room leads to creating a new room. Every other room that is not full
-            // and is not the current one is joined in turn.
+            // A single listed room leads to creating a new room. Otherwise the first other room that
+            // is not full and is not the current one is joined.
             if (rooms.Length == 1)
             {
                 RoomManager.CreateRoom(client, null, roomType, true, null, this.OnRoomCreated, OnRoomCrationFaied);
+                return;
             }
             for (int i = 0; i < rooms.Length; i++)
             {
                 if (rooms[i].OnlineUsers <= MAX_SEAT && rooms[i].Id != roomId)
                 {
                     JoinNewRoom(rooms[i].Id);
+                    break;
                 }
             }
         }
@@ -1197,6 +1204,8 @@ public class Game : MonoBehaviour
 	private void OnRoomListFailed(PlayerIOError playerIOError)
 	{
 		uiPanel.SetActive (false);
+		searchingRoom = false;
+		switchingRoom = false;
 	}
 
 	private void OnRoomCreated(string roomId)
@@ -1207,6 +1216,8 @@ public class Game : MonoBehaviour
 	private void OnRoomCrationFaied(PlayerIOError playerIoError)
 	{
 		uiPanel.SetActive (false);
+		searchingRoom = false;
+		switchingRoom = false;
 	}
 
 	private void OnRoomJoinSuccess(Connection connection)
@@ -1222,5 +1233,9 @@ public class Game : MonoBehaviour
 	private void OnRoomJoinFail(PlayerIOError playerIOError)
 	{
 		uiPanel.SetActive (false);
+		// The old connection is already dropped, so the disconnect that switching held back is
+		// handled now.
+		switchingRoom = false;
+		OnDisconnect (gameConnection, playerIOError.Message);
 	}
 }

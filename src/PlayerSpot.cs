@@ -299,6 +299,8 @@ public class PlayerSpot : MonoBehaviour {
         {
             if (result == null) return;
             p.SetNickName(result.GetString("nickname"));
+            // The seat may have been left, or taken by someone else, while the details loaded.
+            if (player != p) return;
             playerName.text = result.GetString("nickname");
 
             // Guest ids contain "guest" and use a stored avatar index; other ids drop their

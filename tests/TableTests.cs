@@ -31,10 +31,11 @@ public class TableTests
 		Assert.Contains("Seat1/TextFrame/Name \"Meera\"", screen);
 		Assert.DoesNotContain("Seat4/TextFrame", screen);
 
-		game.Do("server UserJoined guest2 guest2 7000 3", "wait 1");
+		game.Do("server UserJoined guest2 guest2 7000 3", "server UserJoined guest5 guest5 100 -1", "wait 1");
 		screen = game.Screen();
 		Assert.Contains("Seat4/TextFrame/Name \"Kabir\"", screen);
 		Assert.Contains("Seat3/TextFrame/Money \"₹50,000\"", screen);
+		Assert.DoesNotContain("Seat0/TextFrame", screen);
 	}
 
 	[Fact]
@@ -107,6 +108,11 @@ public class TableTests
 		string screen = game.Screen();
 		Assert.Contains("\"You won the sideshow.\"", screen);
 		Assert.DoesNotContain("SideshowResponse", screen);
+
+		game.Do("server StartingRound", "server RoundStarted \"guest3,guest1,guest2,\" 0 4 12", "wait 2", "server Sideshow guest3 guest2 20", "server SideshowAccept guest3 guest2", "wait 1");
+		screen = game.Screen();
+		Assert.Contains("Seat1/Timer <timer>", screen);
+		Assert.DoesNotContain("Seat3/Timer", screen);
 	}
 
 	[Fact]
@@ -180,6 +186,19 @@ public class TableTests
 
 		Assert.Contains("in room2: msg.Type = Ready", log);
 		Assert.Contains("Scene: Game", game.Screen());
+
+		game.Call("PlayerIOClient.Server", "CreateRoom", null, "GameRoom", true, null);
+		game.Call("PlayerIOClient.Server", "CreateRoom", null, "GameRoom", true, null);
+		log = game.Do("tap Canvas/Menu/Back", "tap Canvas/ExitPanel/SwitchTable", "wait 3");
+		Assert.Contains("in room3: msg.Type = Ready", log);
+		Assert.DoesNotContain("in room4: msg.Type = Ready", log);
+
+		game.Call("PlayerIOClient.Server", "CreateRoom", "EMPTYING", "GameRoom", true, null);
+		dynamic leaving = game.JoinAs("other", "EMPTYING");
+		game.Do("tap Canvas/Menu/Back", "tap Canvas/ExitPanel/SwitchTable");
+		leaving.Disconnect();
+		game.Do("wait 3");
+		Assert.Contains("Scene: MainMenu", game.Screen());
 	}
 
 	[Fact]
