@@ -87,17 +87,17 @@ public class MainMenu : MonoBehaviour {
         // Index 52 is used for an empty best hand, one past the 52 card faces, so the array needs
         // at least 53 sprites.
         if(PlayerProfile.BestHand == string.Empty) {
-           ((Transform)best.GetChild(0)).GetComponent<Image>().sprite = cards[52];
-           ((Transform)best.GetChild(1)).GetComponent<Image>().sprite = cards[52];
-           ((Transform)best.GetChild(2)).GetComponent<Image>().sprite = cards[52];
+           best.GetChild(0).GetComponent<Image>().sprite = cards[52];
+           best.GetChild(1).GetComponent<Image>().sprite = cards[52];
+           best.GetChild(2).GetComponent<Image>().sprite = cards[52];
         }
         else {
             // The best hand is stored as three colon-separated card indexes; a value without three
             // numeric parts makes the lookups below throw.
             string[] tempCards = PlayerProfile.BestHand.Split(':');
-            ((Transform)best.GetChild(0)).GetComponent<Image>().sprite = cards[int.Parse(tempCards[0])];
-            ((Transform)best.GetChild(1)).GetComponent<Image>().sprite = cards[int.Parse(tempCards[1])];
-            ((Transform)best.GetChild(2)).GetComponent<Image>().sprite = cards[int.Parse(tempCards[2])];
+            best.GetChild(0).GetComponent<Image>().sprite = cards[int.Parse(tempCards[0])];
+            best.GetChild(1).GetComponent<Image>().sprite = cards[int.Parse(tempCards[1])];
+            best.GetChild(2).GetComponent<Image>().sprite = cards[int.Parse(tempCards[2])];
         }
 
         // Only reported once Lobby has refreshed data, and only when returning from a game scene.

@@ -117,7 +117,7 @@ public class TournamentLeaderboard : MonoBehaviour {
 
                 foreach (KeyValuePair<int, Player> player in players)
                 {
-                    var currentPlayer = player.Value as Player;
+                    var currentPlayer = player.Value;
 
                     if (currentPlayer != null)
                     {
