@@ -186,11 +186,11 @@ namespace Host
 			Countdown countdown = Add<Countdown>("Canvas/Countdown");
 			Label("Canvas/Countdown");
 			countdown.dealerGirlRender = Obj("Table/Dealer").GetComponent<SpriteRenderer>();
-			countdown.dealerGirlSprites = Blanks("dealer", 5);
-			countdown.spriteTimers = new SpriteTimer[5];
-			game.seats = new GameObject[5];
+			countdown.dealerGirlSprites = Blanks("dealer", Game.MAX_SEAT);
+			countdown.spriteTimers = new SpriteTimer[Game.MAX_SEAT];
+			game.seats = new GameObject[Game.MAX_SEAT];
 			Texture2D defaultImg = Texture("defaultProfile", 128);
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < Game.MAX_SEAT; i++)
 			{
 				string seat = "Table/Seats/Seat" + i;
 				PlayerSpot spot = Add<PlayerSpot>(seat);
@@ -212,7 +212,7 @@ namespace Host
 				spot.chatText = Label(seat + "/ChatBubble/Text");
 				if (scene == "PrivateRoom") Send(seat + "/InviteButton", cam, "BtnInvite");
 			}
-			for (int i = 0; i < 5; i++) countdown.spriteTimers[i].GetComponent<SpriteRenderer>().enabled = false;
+			for (int i = 0; i < Game.MAX_SEAT; i++) countdown.spriteTimers[i].GetComponent<SpriteRenderer>().enabled = false;
 			game.timer = countdown;
 			game.cardAnimation = dealer;
 
@@ -290,8 +290,8 @@ namespace Host
 			{
 				TournamentLeaderboard standings = Add<TournamentLeaderboard>("Canvas/Standings");
 				standings.popUp = Popup("Canvas/Standings");
-				standings.playerRecordsObject = new Transform[5];
-				for (int i = 0; i < 5; i++)
+				standings.playerRecordsObject = new Transform[Game.MAX_SEAT];
+				for (int i = 0; i < Game.MAX_SEAT; i++)
 				{
 					string row = "Canvas/Standings/Row" + i;
 					Picture(row + "/Frame/Avatar");
@@ -355,8 +355,8 @@ namespace Host
 		{
 			GameObject cam = Camera(typeof(Store), typeof(BackButtonManager));
 			Store store = cam.GetComponent<Store>();
-			store.itemPriceLabels = new Text[5];
-			for (int i = 0; i < 5; i++)
+			store.itemPriceLabels = new Text[Constants._ItemIds.Length];
+			for (int i = 0; i < Constants._ItemIds.Length; i++)
 			{
 				int item = i;
 				store.itemPriceLabels[i] = Label("Canvas/Items/Item" + i + "/Price");

@@ -145,7 +145,7 @@ public class MainMenu : MonoBehaviour {
 
         // No-limit rooms need at least 15000 coins. The room type is set before this check, but
         // nothing is searched when the check fails.
-        if (PlayerProfile.Coins < 15000) {
+        if (PlayerProfile.Coins < Constants.MINIMUM_COINS_REQUIRED) {
             msgBox.Show("You don't have enough money to play.", null, TeenPattiUI.MessageBoxType.NONE, true);
             return;
         }
@@ -242,7 +242,7 @@ public class MainMenu : MonoBehaviour {
 
         // Rooms with 5 or more online users count as full; only the one randomly chosen room is
         // tried, not the others.
-        if (rooms[joinedRoomIndex].OnlineUsers < 5)
+        if (rooms[joinedRoomIndex].OnlineUsers < Constants.MAX_PLAYERS)
         {
             // Game keeps the join data, room id and type so the Game scene can use them after the
             // level load.

@@ -107,7 +107,7 @@ public class TournamentUI : MonoBehaviour
 		{
 			// Joins the first listed room with fewer than five users; otherwise a new room is
 			// created.
-			if (availableRooms[i].OnlineUsers < 5)
+			if (availableRooms[i].OnlineUsers < Constants.MAX_PLAYERS)
 			{
 				Game.roomId = availableRooms[i].Id;
 				Game.roomType = availableRooms[i].RoomType;
