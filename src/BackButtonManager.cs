@@ -69,10 +69,10 @@ public class BackButtonManager : MonoBehaviour
 
     public void RemoveDialogBox(string dialogBoxName)
 	{
-		GameObject goToAdd = GameObject.Find(dialogBoxName);
-		if(openedDialogBoxes.Contains(goToAdd))
+		GameObject goToRemove = GameObject.Find(dialogBoxName);
+		if(openedDialogBoxes.Contains(goToRemove))
 		{
-			openedDialogBoxes.Remove(goToAdd);
+			openedDialogBoxes.Remove(goToRemove);
 		}
 	}
 

@@ -1156,14 +1156,14 @@ public class Game : MonoBehaviour
 		}
     }
 
-    void UpdatePlayerSit(int oldAvgSeatRotation , int newAngSeatRotation , Player player)
+    void UpdatePlayerSit(int oldAvgSeatRotation , int newAvgSeatRotation , Player player)
     {
         // Recovers the server seat from the displayed seat under the old rotation, adding MAX_SEAT
         // so the value stays non-negative. Example: seat 1, old rotation 3 gives (1-3+5)%5 = 3.
         int playerSeatDiff = (player.seat - oldAvgSeatRotation + MAX_SEAT) % MAX_SEAT;
         // Reapplies the new rotation. Example: server seat 3, new rotation 4 gives displayed seat
         // 2.
-        int newPlayerSeat = (newAngSeatRotation + playerSeatDiff) % MAX_SEAT;
+        int newPlayerSeat = (newAvgSeatRotation + playerSeatDiff) % MAX_SEAT;
         
         seats[player.seat].SendMessage("LeftSeat");
         player.seat = newPlayerSeat;
@@ -1178,7 +1178,7 @@ public class Game : MonoBehaviour
             // is not full and is not the current one is joined.
             if (rooms.Length == 1)
             {
-                RoomManager.CreateRoom(client, null, roomType, true, null, this.OnRoomCreated, OnRoomCrationFaied);
+                RoomManager.CreateRoom(client, null, roomType, true, null, this.OnRoomCreated, OnRoomCreationFailed);
                 return;
             }
             for (int i = 0; i < rooms.Length; i++)
@@ -1213,7 +1213,7 @@ public class Game : MonoBehaviour
 		JoinNewRoom (roomId);
 	}
 
-	private void OnRoomCrationFaied(PlayerIOError playerIoError)
+	private void OnRoomCreationFailed(PlayerIOError playerIoError)
 	{
 		uiPanel.SetActive (false);
 		searchingRoom = false;

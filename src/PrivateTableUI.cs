@@ -28,12 +28,12 @@ public class PrivateTableUI : MonoBehaviour
 	public void BtnCreateRoom ()
 	{
 		// An 8-character code from 36 symbols, used as the room id players type to join.
-		var textStorage = RandomString();
+		var roomCode = RandomString();
 		uiOverlay.SetActive(true);
 
 		// The overlay blocks input while the request is running; each failure path turns it off
 		// again.
-		RoomManager.CreateRoom(Constants.client, textStorage, "Private Room", false, null, OnRoomCreated, OnRoomCreateFailed);
+		RoomManager.CreateRoom(Constants.client, roomCode, "Private Room", false, null, OnRoomCreated, OnRoomCreateFailed);
 	}
 
 	public void BtnJoinRoom ()
