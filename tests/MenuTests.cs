@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Xunit;
 
 /// <summary>
-/// The sign-in and menu jobs, each from the start through the host.
+/// Sign-in and the menu screens, each from the start through the host.
 /// </summary>
 public class MenuTests
 {

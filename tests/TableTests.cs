@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>
-/// The table jobs: the game server's messages come through the host's `server` command.
+/// The table: the game server's messages come through the host's `server` command.
 /// </summary>
 public class TableTests
 {

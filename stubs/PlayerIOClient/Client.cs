@@ -199,7 +199,6 @@ namespace PlayerIOClient
 	{
 		readonly List<object> values = new List<object>();
 		public string Type { get; private set; }
-		public int Count { get { return values.Count; } }
 
 		public static Message Create(string type, params object[] parameters)
 		{
