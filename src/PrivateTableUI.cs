@@ -56,11 +56,10 @@ public class PrivateTableUI : MonoBehaviour
         // A new Random seeded from the clock on every call, so two calls close together can give
         // the same code.
         var random = new System.Random();
-        var result = new string(
+        return new string(
            Enumerable.Repeat(chars, 8)
                      .Select(s => s[random.Next(s.Length)])
                      .ToArray());
-		return result;
 	}
 
 	void OnRoomCreated (string roomId)
